@@ -12,7 +12,7 @@ namespace Loader
                 foreach (ZipArchiveEntry entry in archive.Entries)
                 {
                     string file = path + entry.FullName;
-                    Directory.CreateDirectory(System.IO.Path.GetDirectoryName(file));
+                    Directory.CreateDirectory(Path.GetDirectoryName(file));
                     if (entry.Name != "")
                         entry.ExtractToFile(file, true);
                 }

@@ -27,7 +27,7 @@ class Handler(BaseHTTPRequestHandler):
         else:
             path = os.path.join(folder, os.path.basename(arg))
             result = os.path.isfile(path) and base64.b64encode(open(path, 'rb').read()).decode()
-        result = '<%sResult>%s</%sResult>' % (method, result, method) if result else ''
+        result = '<%sResult>%s</%sResult>' % (method, result, method) if result is not False else ''
         body = ('<?xml version="1.0" encoding="utf-8"?><soap:Envelope xmlns:soap='
                 '"http://schemas.xmlsoap.org/soap/envelope/"><soap:Body><%sResponse xmlns='
                 '"http://tempuri.org/">%s</%sResponse></soap:Body></soap:Envelope>'

@@ -1,5 +1,5 @@
 #!/usr/bin/env bash
-# Builds the loader, then runs each job end to end as a user does: mono Loader.exe under Xvfb.
+# Builds the loader, then runs each case end to end as a user does: mono Loader.exe under Xvfb.
 cd "$(dirname "$0")/.." || exit 2
 tmp=$(mktemp -d) pids=() pass=0 fail=0
 trap 'kill "${pids[@]}" 2>/dev/null; rm -rf "$tmp"' EXIT
